@@ -35,7 +35,7 @@ namespace GarvoVel
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "FormMsgManager";
-            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Load += new System.EventHandler(this.FormMsgManager_Load);
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.FormMsgManager_Paint);
             this.Activated += new System.EventHandler(this.FormMsgManager_Activated);

@@ -296,7 +296,7 @@ namespace GarvoVel
             this.Name = "FormUserMsg";
             this.Opacity = 0.8D;
             this.ShowInTaskbar = false;
-            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "用户信息";
             this.Load += new System.EventHandler(this.FormUserMsg_Load);
             this.MouseEnter += new System.EventHandler(this.FormUserMsg_MouseEnter);
@@ -341,7 +341,7 @@ namespace GarvoVel
 
             var path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Images\\nonews.ico");
 
-            if (System.IO.File.Exists(path)) { notifyIconNewsManager.Icon = Icon.ExtractAssociatedIcon(path); }
+            if (System.IO.File.Exists(path)) { notifyIconNewsManager.Icon = new Icon(path); }
             else { Log.Error("FormUserMsg-图标不存在。" + path); notifyIconNewsManager.Icon = null; }
 
             CreateUserControls();
@@ -615,7 +615,7 @@ namespace GarvoVel
             {
                 path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Images\\nonews.ico");
 
-                if (System.IO.File.Exists(path)) { notifyIconNewsManager.Icon = Icon.ExtractAssociatedIcon(path); }
+                if (System.IO.File.Exists(path)) { notifyIconNewsManager.Icon = new Icon(path); }
                 else { Log.Error("FormUserMsg-图标不存在。" + path); notifyIconNewsManager.Icon = null; }
 
                 if (user.NewMsgList == null || user.NewMsgList.Count == 0) { return; }
@@ -638,7 +638,7 @@ namespace GarvoVel
                     if (isHasNewsMsg)
                     {
                         path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Images\\hasnews.ico");
-                        if (System.IO.File.Exists(path)) { notifyIconNewsManager.Icon = Icon.ExtractAssociatedIcon(path); }
+                        if (System.IO.File.Exists(path)) { notifyIconNewsManager.Icon = new Icon(path); }
                         else { Log.Error("FormUserMsg-图标不存在。" + path); notifyIconNewsManager.Icon = null; }
                         isHasNewsMsg = false;
                         return;
@@ -646,7 +646,7 @@ namespace GarvoVel
                     else
                     {
                         var path1 = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Images\\hasnews_1.ico");
-                        if (System.IO.File.Exists(path1)) { notifyIconNewsManager.Icon = Icon.ExtractAssociatedIcon(path1); }
+                        if (System.IO.File.Exists(path1)) { notifyIconNewsManager.Icon = new Icon(path1); }
                         else { Log.Error("FormUserMsg-图标不存在。" + path1); notifyIconNewsManager.Icon = null; }
                         isHasNewsMsg = true;
                         return;
@@ -655,7 +655,7 @@ namespace GarvoVel
                 else
                 {
                     path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Images\\nonews.ico");
-                    if (System.IO.File.Exists(path)) { notifyIconNewsManager.Icon = Icon.ExtractAssociatedIcon(path); }
+                    if (System.IO.File.Exists(path)) { notifyIconNewsManager.Icon = new Icon(path); }
                     else { Log.Error("FormUserMsg-图标不存在。" + path); notifyIconNewsManager.Icon = null; }
                     return;
                 }
