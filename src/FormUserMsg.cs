@@ -357,7 +357,7 @@ namespace GarvoVel
             this.Width = Resources.user_bg.Width;
             this.Height = Resources.user_bg.Height;
 
-            var logoPath = string.Format(System.IO.Path.Combine(CommonService.BaseApplicationPath, @"{0}\logo.jpg"), user.UserSetting.UserID);
+            var logoPath = string.Format(System.IO.Path.Combine(CommonService.BaseApplicationPath, @"{0}\logo.jpg"), CommonService.GetMD5Hash(user.UserName));
 
             if (System.IO.File.Exists(logoPath))
             {
