@@ -584,6 +584,7 @@ namespace GarvoVel
                 if (bwAttendance != null) { bwAttendance.CancelAsync(); }
                 if (bwCheck != null) { bwCheck.CancelAsync(); }
                 if (bwRefreshAttendance != null) { bwRefreshAttendance.CancelAsync(); }
+                notifyIconNewsManager.Visible = false;
                 notifyIconNewsManager.Icon.Dispose();
             }
             catch (Exception ex) { Log.Error("FormUserMsg-FormUserMsg_FormClosing：" + ex.Message); }
@@ -611,7 +612,7 @@ namespace GarvoVel
             else { notifyIconNewsManager.Text = string.Format("桌面提醒工具({0})", user.Name); }
             string path;
 
-            if (WindowState == FormWindowState.Normal)
+            if (this.Visible)
             {
                 path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Images\\nonews.ico");
 
@@ -750,7 +751,7 @@ namespace GarvoVel
         private void buttonMin_Click(object sender, EventArgs e)
         {
             this.Hide();
-            // Hides the form and marks it minimized. The tray timer reads WindowState to decide
+            // Hides the form and marks it minimized. The tray timer reads Visible to decide
             // between showing the list and flashing the icon.
             this.WindowState = FormWindowState.Minimized;
 
@@ -899,7 +900,7 @@ namespace GarvoVel
         /// </summary>
         private void notifyIconNewsManager_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            if (WindowState == FormWindowState.Normal)
+            if (this.Visible)
             {
                 CommonService.OpenUrlByWeb(string.Format(CommonService.LoginUrl, user.UserID, user.UserTokenSetting.AccessToken, HttpUtility.UrlEncode(string.Format(CommonService.UserWaitDo, user.TeamID))));
             }
