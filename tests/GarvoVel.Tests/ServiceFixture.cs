@@ -1,7 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using GarvoVel.Models;
 using Newtonsoft.Json.Linq;
@@ -63,6 +65,42 @@ namespace GarvoVel.Tests
                 user.UserSignInSetting.Password = CommonService.GetMD5Hash(password);
                 Call(form, "bw_DoWork", null, null);
                 return (string)Get(form, "errorMsg");
+            }
+        }
+
+        /// <summary>
+        /// Shows the sign-in window as the program starts it and, given a user, signs in with its
+        /// button (自动登录 off); pumps the message loop until the main window has polled.
+        /// </summary>
+        internal static FormUserMsg OpenMainWindow(FormSignIn signIn, string userName = null, string password = null)
+        {
+            if (userName != null)
+            {
+                AppSetting.CreateInstance().App_AutoSignIn = false;
+                AppSetting.CreateInstance().Save();
+            }
+            FormUserMsg[] earlier = Application.OpenForms.OfType<FormUserMsg>().ToArray();
+            signIn.Show();
+            if (userName != null)
+            {
+                ((TextBox)Get(signIn, "textBoxUserName")).Text = userName;
+                ((TextBox)Get(signIn, "textBoxPassword")).Text = password;
+                ((Button)Get(signIn, "buttonSignIn")).PerformClick();
+            }
+            FormUserMsg main = null;
+            Pump(() => (main = Application.OpenForms.OfType<FormUserMsg>().Except(earlier).FirstOrDefault()) != null
+                && ((Label)Get(main, "labelNewsCount")).Text != "0");
+            Assert.NotNull(main);
+            return main;
+        }
+
+        /// <summary>Runs the message loop until done says so, for 10 s at most.</summary>
+        internal static void Pump(Func<bool> done)
+        {
+            for (int i = 0; i < 500 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
             }
         }
 

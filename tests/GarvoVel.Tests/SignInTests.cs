@@ -1,3 +1,7 @@
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using GarvoVel.Models;
 using Xunit;
 
@@ -34,6 +38,43 @@ namespace GarvoVel.Tests
             Assert.True(app.Load());
             Assert.True(app.App_AutoSignIn);
             Assert.Equal("1001", app.UserID);
+        }
+
+        [Fact]
+        public void AutoSignInAtStartOpensTheMainWindowForTheKeptUser()
+        {
+            Assert.Equal("", ServiceFixture.SignIn("lisi", "abcdef", autoSignIn: true));
+            using (FormSignIn signIn = new FormSignIn())
+            {
+                FormUserMsg main = ServiceFixture.OpenMainWindow(signIn);
+                Assert.Equal("李四", ((Label)ServiceFixture.Get(main, "labelUserName")).Text);
+                Assert.False(signIn.Visible);
+                main.Close();
+            }
+        }
+
+        [Fact]
+        public void LinksOpenTheirPagesAndLeavingTheUserNameShowsTheKeptLogo()
+        {
+            Assert.Equal("", ServiceFixture.SignIn("zhangsan", "123456"));
+            File.Delete(service.BrowserLog);
+            using (FormSignIn signIn = new FormSignIn())
+            {
+                ServiceFixture.Call(signIn, "linkLabelFindBackPassword_LinkClicked", null, null);
+                ServiceFixture.Call(signIn, "linkLabelCreateAccount_LinkClicked", null, null);
+                ((TextBox)ServiceFixture.Get(signIn, "textBoxUserName")).Text = "zhangsan";
+                ServiceFixture.Call(signIn, "textBoxUserName_Leave", null, null);
+
+                string kept = Path.Combine(CommonService.BaseApplicationPath, CommonService.GetMD5Hash("zhangsan"), "logo.jpg");
+                using (Bitmap expected = new Bitmap(kept))
+                {
+                    Bitmap shown = (Bitmap)((PictureBox)ServiceFixture.Get(signIn, "pictureBoxLogo")).Image;
+                    Assert.Equal(expected.GetPixel(0, 0), shown.GetPixel(0, 0));
+                }
+            }
+            ServiceFixture.Pump(() => File.Exists(service.BrowserLog) && File.ReadAllLines(service.BrowserLog).Length == 2);
+            Assert.Equal(new[] { CommonService.FindPasswordUrl, CommonService.SignUpUrl }.OrderBy(u => u),
+                File.ReadAllLines(service.BrowserLog).OrderBy(u => u));
         }
 
         [Theory]
