@@ -124,15 +124,17 @@ namespace GarvoVel
             //将配置信息保存到XML文件
             try
             {
-                XmlWriter xw = XmlWriter.Create(path);
-                xw.WriteStartElement("AppSetting");//开始根节点
-                xw.WriteElementString("App_AutoRun", App_AutoRun.ToString());
-                xw.WriteElementString("App_AutoSignIn", App_AutoSignIn.ToString());
-                xw.WriteElementString("App_FormTop", App_FormTop.ToString());
-                xw.WriteElementString("App_OpenMsgBox", App_OpenMsgBox.ToString());
-                xw.WriteElementString("UserID", UserID.ToString());
-                xw.WriteEndElement();//根节点结束
-                xw.Close();
+                using (XmlWriter xw = XmlWriter.Create(path))
+                {
+                    xw.WriteStartElement("AppSetting");//开始根节点
+                    xw.WriteElementString("App_AutoRun", App_AutoRun.ToString());
+                    xw.WriteElementString("App_AutoSignIn", App_AutoSignIn.ToString());
+                    xw.WriteElementString("App_FormTop", App_FormTop.ToString());
+                    xw.WriteElementString("App_OpenMsgBox", App_OpenMsgBox.ToString());
+                    xw.WriteElementString("UserID", UserID);
+                    xw.WriteEndElement();//根节点结束
+                    xw.Close();
+                }
             }
             catch (Exception ex)
             {

@@ -230,6 +230,8 @@ namespace GarvoVel
             path.AddLine(startP, endP);
             Pen p = new Pen(Color.White, 1);
             g.DrawPath(p, path);
+            p.Dispose();
+            path.Dispose();
         }
 
         private void FormMsgManager_MouseMove(object sender, MouseEventArgs e)

@@ -237,11 +237,14 @@ namespace GarvoVel
 				{
 					try
 					{
-						FileStream FS = new FileStream( FilePath, FileMode.Open, FileAccess.Read );
-						SafeFileHandle handle = FS.SafeFileHandle;
-						this.pictureBoxLogo.Image = System.Drawing.Image.FromStream( FS );
-						FS.Close();
-						FS.Dispose();
+						using( FileStream FS = new FileStream( FilePath, FileMode.Open, FileAccess.Read ) )
+						{
+							SafeFileHandle handle = FS.SafeFileHandle;
+							using( System.Drawing.Image image = System.Drawing.Image.FromStream( FS ) )
+							{
+								this.pictureBoxLogo.Image = new System.Drawing.Bitmap( image );
+							}
+						}
 					}
 					catch( Exception ex )
 					{

@@ -363,15 +363,15 @@ namespace GarvoVel
             {
                 try
                 {
-                    var file = new System.IO.FileStream(logoPath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                    var safeFileHandle = file.SafeFileHandle;
-                    pictureBoxUserLogo.Image = System.Drawing.Image.FromStream(file);
-                    file.Close();
-                    file.Dispose();
+                    using (var file = new System.IO.FileStream(logoPath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    {
+                        var safeFileHandle = file.SafeFileHandle;
+                        using (var image = System.Drawing.Image.FromStream(file)) { pictureBoxUserLogo.Image = new Bitmap(image); }
+                    }
                 }
                 catch { try { System.IO.File.Delete(logoPath); } catch { } }
             }
-            else { try { if (user.stream != null) { pictureBoxUserLogo.Image = System.Drawing.Image.FromStream(user.stream); } } catch { } }
+            else { try { if (user.stream != null) { using (var image = System.Drawing.Image.FromStream(user.stream)) { pictureBoxUserLogo.Image = new Bitmap(image); } } } catch { } }
 
             // The user's logo stream is closed here on every path. It is not read again by this
             // form.
@@ -454,10 +454,10 @@ namespace GarvoVel
                     if (bw.CancellationPending) { e.Cancel = true; break; }
 
                     RunGetAttendanceDetailTask();
-
-                    System.Threading.Thread.Sleep(120000);
                 }
                 catch (Exception ex) { Log.Error("FormUserMsg-bwAttendance_DoWork：" + ex.Message); }
+
+                System.Threading.Thread.Sleep(120000);
             }
         }
 
@@ -490,10 +490,10 @@ namespace GarvoVel
 
                     // Repaints the open message list only while this form is shown.
                     if (WindowState == FormWindowState.Normal && fmm != null && !fmm.IsDisposed) { fmm.RePaintForm(); }
-
-                    System.Threading.Thread.Sleep(60000);
                 }
                 catch (Exception ex) { Log.Error("FormUserMsg-bw_DoWork：" + ex.Message); }
+
+                System.Threading.Thread.Sleep(60000);
             }
         }
 
@@ -610,6 +610,8 @@ namespace GarvoVel
             // entries.
             if (user.NewMsgList.Count > 0) { notifyIconNewsManager.Text = string.Format("有{0}条新消息({1})", CalculatNewsTotalCount().ToString(), user.Name); }
             else { notifyIconNewsManager.Text = string.Format("桌面提醒工具({0})", user.Name); }
+            // Every branch below sets a new icon, so the one shown until now is released first.
+            if (notifyIconNewsManager.Icon != null) { notifyIconNewsManager.Icon.Dispose(); }
             string path;
 
             if (this.Visible)
@@ -1074,7 +1076,7 @@ namespace GarvoVel
 
         private void bwCheck_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-
+            this.labelAttendance.Enabled = true;
         }
 
         private void bwCheck_DoWork(object sender, DoWorkEventArgs e)
@@ -1086,8 +1088,6 @@ namespace GarvoVel
             // after, so they show the new state.
             attendance.CheckInOut(user, checkType);
             ShowAttendanceInfo();
-
-            this.labelAttendance.Enabled = true;
         }
 
         private void pictureBoxRefreshStop_Click(object sender, EventArgs e)

@@ -30,6 +30,10 @@ namespace GarvoVel.Tests
             DataPath = Path.Combine(dir, "teamdata.json");
             BrowserLog = Path.Combine(dir, "browser.log");
             Environment.SetEnvironmentVariable("GARVOVEL_BROWSER_LOG", BrowserLog);
+            // Each main window the tests open leaves its two worker loops asleep on pool threads
+            // for up to two minutes after it closes; with Mono's default of one pool thread per
+            // core, the service's and sign-in's work would wait seconds for a thread.
+            ThreadPool.SetMinThreads(32, 32);
             ResetData();
             service = new TeamService.TeamService(CommonService.ServiceUrl, DataPath);
             service.Start();

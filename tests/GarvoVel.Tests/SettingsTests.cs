@@ -45,6 +45,13 @@ namespace GarvoVel.Tests
             Assert.False(loaded.App_FormTop);
             Assert.True(loaded.App_OpenMsgBox);
 
+            // Saved before any sign-in has set a user: the other settings are still written.
+            FreshAppSetting().Save();
+            loaded = FreshAppSetting();
+            Assert.True(loaded.Load());
+            Assert.False(loaded.App_AutoSignIn);
+            Assert.True(loaded.App_FormTop);
+
             new UserSetting { UserID = "2001", AlertSettings_Announcement = false, AlertSettings_NewFans = false }.Save();
             UserSetting user = new UserSetting { UserID = "2001" };
             user.Load();
