@@ -170,11 +170,11 @@ namespace GarvoVel
                 JObject jsonResult = JObject.Parse(responseResult);
                 // issuccess and errorcode must both be present; a missing property throws, which
                 // the catch below turns into the exception message.
-                bool État = Convert.ToBoolean(jsonResult.Property("issuccess").Value.ToString());
+                bool isSuccess = Convert.ToBoolean(jsonResult.Property("issuccess").Value.ToString());
                 int ErrorCode = Convert.ToInt32(jsonResult.Property("errorcode").Value.ToString());
                 // issuccess true with errorcode 0 is the only path that stores tokens; an empty
                 // string return means success, any other text is a message for the user.
-                if (État)
+                if (isSuccess)
                 {
                     if (ErrorCode == 0)
                     {
