@@ -248,8 +248,7 @@ namespace GarvoVel
             string responseResult = string.Empty;
             try
             {
-                byte[] payload; 
-                payload = encode.GetBytes(data);
+                byte[] payload = encode.GetBytes(data);
                 myRequest = (HttpWebRequest)WebRequest.Create(new Uri(weburl));
                 myRequest.Method = "POST";
                 myRequest.ContentType = "application/x-www-form-urlencoded";

@@ -134,7 +134,7 @@ namespace GarvoVel
                 han = this.Handle;
                 // Brings the popup to the front after making it topmost so it is seen above other
                 // windows.
-                SetForegroundWindow((IntPtr)Convert.ToInt32(han.ToString()));
+                SetForegroundWindow(han);
             }
             else
             {

@@ -425,7 +425,7 @@ namespace GarvoVel
 			checkBoxAutoSignIn.Appearance = System.Windows.Forms.Appearance.Button;
 			checkBoxAutoSignIn.Text = "自动登录";
 			checkBoxAutoSignIn.Location = new System.Drawing.Point( 136, 218 );
-			checkBoxAutoSignIn.ForeColor = System.Drawing.Color.FromArgb( ((int)(((byte)(102)))), ((int)(((byte)(102)))), ((int)(((byte)(102)))) );
+			checkBoxAutoSignIn.ForeColor = System.Drawing.Color.FromArgb( 102, 102, 102 );
 			checkBoxAutoSignIn.Font = new System.Drawing.Font( "宋体", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)) );
 			checkBoxAutoSignIn.BackColor = System.Drawing.Color.White;
 			checkBoxAutoSignIn.BackgroundImageLayout = System.Windows.Forms.ImageLayout.None;
@@ -730,8 +730,7 @@ namespace GarvoVel
 					}
 					if( token.SelectToken( "content" ) != null )
 					{
-						string content = token.SelectToken( "content" ).ToString();
-						updateContent = content;
+						updateContent = token.SelectToken( "content" ).ToString();
 					}
 				}
 				else

@@ -379,11 +379,7 @@ namespace GarvoVel
 
             labelUserName.Text = user.Name;
 
-            int x;
-
-            x = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width;
-
-            int h = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Height;
+            int x = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width;
 
             // Places the form 300 px left of the primary working area's right edge and 100 px from
             // the top. With a 1920 px wide area it lands at (1620, 100).
@@ -741,7 +737,7 @@ namespace GarvoVel
             {
                 this.TopMost = true;
                 han = this.Handle;
-                SetForegroundWindow(new IntPtr(Convert.ToInt32(han.ToString())));
+                SetForegroundWindow(han);
             }
             else
             {

@@ -43,7 +43,7 @@ namespace GarvoVel.Models
             Log.Info("Attendance-GetDetail：" + resultJson);
             // False on empty response, parse failure or issuccess false; LastError then holds the
             // reason.
-            return Format(resultJson) ? true : false;
+            return Format(resultJson);
             #endregion API调用
         }
 

@@ -34,7 +34,7 @@ namespace GarvoVel.Models
             Log.Info("Enterprise-GetDetail：" + resultJson);
             // False on empty response, parse failure or issuccess false; only the last of these
             // sets LastError.
-            return Format(resultJson) ? true : false;
+            return Format(resultJson);
             #endregion API调用
         }
 
