@@ -839,7 +839,7 @@ namespace GarvoVel
             var checkinfo = "";
             var attendanceinfo = "";
 
-            if (type == 0)
+            if (type == (int)EnumAttendanceType.上班)
             {
                 checkinfo = "签到";
                 attendanceinfo = "";
@@ -854,7 +854,7 @@ namespace GarvoVel
                 {
                     attendanceinfo = "(签到：" + attendance.Attendances[0].Time.ToString("HH:mm") + ")";
                 }
-                else if (attendance.Attendances[0].Type == 1)
+                else if (attendance.Attendances[0].Type == (int)EnumAttendanceType.下班)
                 {
                     attendanceinfo = "(签到：" + attendance.Attendances[1].Time.ToString("HH:mm") + "；签退：" +
                                      attendance.Attendances[0].Time.ToString("HH:mm") + ")";
@@ -1059,7 +1059,7 @@ namespace GarvoVel
         {
             // The check type follows the current label text: "签到" sends 0 (check in), anything
             // else sends 1 (check out).
-            checkType = labelAttendance.Text == "签到" ? 0 : 1;
+            checkType = labelAttendance.Text == "签到" ? (int)EnumAttendanceType.上班 : (int)EnumAttendanceType.下班;
             // Stays disabled until the check-in/out worker finishes, which blocks double
             // submission.
             this.labelAttendance.Enabled = false;

@@ -83,16 +83,16 @@ namespace GarvoVel.Models
                         entity.Time = Convert.ToDateTime(resultToken.SelectToken("time").ToString());
                     }
                     // A clock-in starts the day over: the list is replaced by this single record.
-                    if (type == 0)//上班打卡
+                    if (type == (int)EnumAttendanceType.上班)//上班打卡
                     {
-                        entity.Type = 0;
+                        entity.Type = (int)EnumAttendanceType.上班;
                         List<Attendance> items = new List<Attendance>();//生成能集合
                         items.Add(entity);//添加到集合中
                         Attendances = items;
                     }
                     else//下班打卡
                     {
-                        entity.Type = 1;
+                        entity.Type = (int)EnumAttendanceType.下班;
                         // Keeps at most one clock-out: with two records, the existing clock-out
                         // (at index 0 or 1) is dropped before the new one is added, so a repeated
                         // clock-out replaces the earlier time.
