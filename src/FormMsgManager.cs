@@ -173,10 +173,10 @@ namespace GarvoVel
         /// </summary>
         private void lb_Click(object sender, EventArgs e)
         {
-            Label btn = sender as Label;
-            if (btn != null && btn.Tag != null)
+            Label label = sender as Label;
+            if (label != null && label.Tag != null)
             {
-                NewMsg entity = btn.Tag as NewMsg;
+                NewMsg entity = label.Tag as NewMsg;
                 if (entity != null)
                 {
                     try
@@ -318,24 +318,24 @@ namespace GarvoVel
                     // highlights its row.
                     lb.MouseMove += FormMsgManager_MouseMove;
                     lb.MouseLeave += FormMsgManager_MouseLeave;
-                    var e = "条通知";
+                    var suffix = "条通知";
                     if (this.copyType.ContainsKey(msg.TypeName))
                     {
-                        e = this.copyType[msg.TypeName];
+                        suffix = this.copyType[msg.TypeName];
                     }
                     // Counts above 99 show as "N". Padding differs by digit count (five spaces for
                     // 1-9, three otherwise) to keep the suffixes roughly aligned.
                     if (msg.Count > 99)
                     {
-                        lb.Text = "N    " + e;
+                        lb.Text = "N    " + suffix;
                     }
                     else if ((msg.Count < 10) && (msg.Count > 0))
                     {
-                        lb.Text = msg.Count.ToString() + "     " + e;
+                        lb.Text = msg.Count.ToString() + "     " + suffix;
                     }
                     else
                     {
-                        lb.Text = msg.Count.ToString() + "   " + e;
+                        lb.Text = msg.Count.ToString() + "   " + suffix;
                     }
                     this.Controls.Add(lb);
                     #endregion 设置Label
